@@ -64,21 +64,28 @@ public class GBAmazonInAppPurchase : IGBInAppPurchase
         AmazonIAPManager.purchaseUpdatesRequestSuccessfulEvent += p_RestorePurchasesRequestSuccessfulEvent;
 
         if (verbose) GB.Log(this, "InitializeInAppPurchases() - Attempting to get products for item skus.", GB.LogType.ALL);
-        // The callback passed in is never invoked here. The product query only logs its result.
+        // The callback is answered when the product query ends.
         GetProducts(productIDs,
                     delegate(List<IGBProduct> products, List<string> unavailable, GBInAppPurchaseError e)
                     {
                         // No null check on unavailable here. GetProducts always passes non-null
                         // lists.
-                        if (unavailable.Count > 0)
+                        if (e != null)
+                        {
+                            if (callback != null) callback(e);
+                        }
+                        else if (unavailable.Count > 0)
                         {
                             if (verbose) GB.Log(this, "InitializeInAppPurchases() - Failed. Unavailable items found.", GB.LogType.ALL);
+                            if (callback != null) callback(new GBInAppPurchaseError("InitializeInAppPurchases Failed; unavailable products=" + string.Join(", ", unavailable),
+                                                                                    GBInAppPurchaseError.PURCHASE_ERROR_PRODUCT_NOT_AVAILABLE, AMAZON_ERROR_DOMAIN));
                         }
                         else
                         {
                             if (verbose) GB.Log(this, "InitializeInAppPurchases() - Success.", GB.LogType.ALL);
                             if (verbose) for (int i = 0; i < products.Count; ++i) GB.Log(this, "...product#" + i + "=" + products[i].DisplayName(), GB.LogType.ALL);
                             if (verbose) for (int i = 0; i < unavailable.Count; ++i) GB.Log(this, "...unavailable#" + i + "=" + unavailable[i], GB.LogType.ALL);
+                            if (callback != null) callback(null);
                         }                        
                     });
     }

@@ -96,9 +96,8 @@ public class GBDeviceLeaderboardResults : IGBLeaderboardResults
         else if (b == null)
             return left;
 
-        // The long difference is cast to int and can overflow on large gaps. On equal values the
-        // local player sorts first.
-        int result = (int)(a.Value - b.Value);
+        // On equal values the local player sorts first.
+        int result = a.Value.CompareTo(b.Value);
         if (HigherIsBetter)
             result *= -1;
 

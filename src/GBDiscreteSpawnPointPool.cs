@@ -34,9 +34,7 @@ namespace Rentavel
 		
 		public override void ResetPool() {
 			Pool.Clear();
-			// List.CopyTo copies into an array, so Pool must be a GBSpawnPoint array large enough
-			// to hold Points.
-			Points.CopyTo(Pool);
+			Pool.AddRange(Points);
 			
 			if(Random) {
 				Pool.Shuffle();

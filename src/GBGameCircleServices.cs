@@ -230,9 +230,8 @@ namespace Rentavel
 				new GBGameCircleLeaderboardResults(response.leaderboard, response.scores, (int)vLoadEndRank, LocalPlayer as GBGameCirclePlayer, scope, gbCallback);
 			};
 			
-			// The request is sent before the completion handler is added.
-			AGSLeaderboardsClient.RequestScores(leaderboardID, scope, 0);
 			AGSLeaderboardsClient.RequestScoresCompleted += agsCallback;
+			AGSLeaderboardsClient.RequestScores(leaderboardID, scope, 0);
 		}
 	}
 }

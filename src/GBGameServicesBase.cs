@@ -105,6 +105,7 @@ namespace Rentavel
 
 		protected void Log(string msg)
 		{
+			Debug.Log(CreateLogString(msg));
 		}
 
 		/// <summary>

@@ -36,8 +36,7 @@ public class GBInAppPurchase : IGBInAppPurchase
                                          GBInAppPurchaseRestoreCallback autoRestorePurchasesCallback = null, 
                                          GBInAppPurchaseCallback callback = null)
     {
-        // Repeat calls are rejected only while the flag is set. Nothing shown here ever sets it to
-        // true.
+        // Repeat calls are rejected while the peer works on an earlier one.
         if (InitializationInProgress)
         {
             if (callback != null)
@@ -49,12 +48,12 @@ public class GBInAppPurchase : IGBInAppPurchase
         }
         else
         {
+            this.InitializationInProgress = true;
             this.Peer.InitializeInAppPurchases(productIDs, autoRestorePurchasesCallback,
                                                delegate(GBInAppPurchaseError e)
                                                {
                                                    // The flag is reset and IsInitialized is set only
-                                                   // when the peer calls back. The Amazon peer never
-                                                   // invokes this callback.
+                                                   // when the peer calls back.
                                                    this.InitializationInProgress = false;
                                                    this.IsInitialized = (e == null);
                                                    if (callback != null) callback(e);

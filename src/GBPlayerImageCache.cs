@@ -39,9 +39,7 @@ namespace Rentavel
         /// <param name="image">User's image.</param>
         public void AddToCache(IGBPlayer player, Texture2D image) 
         {
-            // Dictionary.Add throws on a duplicate ID, including an ID whose image was disposed
-            // and left as null.
-            cache.Add(player.ID, image);
+            cache[player.ID] = image;
         }
 
         /// <summary>
@@ -96,8 +94,7 @@ namespace Rentavel
                     UnityEngine.Object.DestroyImmediate(image);
                 }
 
-                // The key stays with a null value, so ContainsImage reports false but Add for the
-                // same ID still throws.
+                // The key stays with a null value, so ContainsImage reports false.
                 cache[id] = null;
             }
         }

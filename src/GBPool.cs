@@ -180,6 +180,7 @@ namespace Rentavel
 				// The oldest checked-out item is taken back from its current user and handed out
 				// again.
 				rValue.ReturnToPool();
+				rValue.CheckoutFromPool();
 				RecyclePool.RemoveFirst();
 			}
 			

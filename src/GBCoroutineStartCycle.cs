@@ -1,0 +1,10 @@
+namespace Rentavel
+{
+	/// <summary>
+	/// The cycle a coroutine is stepped in.
+	/// </summary>
+	public enum GBCoroutineStartCycle
+	{
+		Update
+	}
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace Rentavel
+{
+	/// <summary>
+	/// Base of components that take messages, such as spawns.
+	/// </summary>
+	public class GBMessageReceiver : GBMonoBehaviour
+	{
+	}
+}

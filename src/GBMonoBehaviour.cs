@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace Rentavel
+{
+	/// <summary>
+	/// Base of the project's components.
+	/// </summary>
+	public class GBMonoBehaviour : MonoBehaviour
+	{
+	}
+}

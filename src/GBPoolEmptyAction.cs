@@ -1,0 +1,12 @@
+namespace Rentavel
+{
+	/// <summary>
+	/// What an empty pool does on checkout.
+	/// </summary>
+	public enum GBPoolEmptyAction
+	{
+		ReturnNull,
+		Recycle,
+		Error
+	}
+}

@@ -1,0 +1,8 @@
+namespace Rentavel
+{
+	public enum GBRectSpawnPointPoolType
+	{
+		Continuous,
+		Grid
+	}
+}
