@@ -19,7 +19,7 @@ namespace Rentavel
 		}
 
 		public string Name { get; private set; }
-		public bool IsDone { get; private set; }
+		internal bool IsDone { get; private set; }
 
 		public void Pause()
 		{
