@@ -82,13 +82,11 @@ namespace Rentavel
 				AGSPlayerClient.RequestLocalPlayer(0);
 
 			};
-			// This passes DEFAULT_AMAZON_ERROR_CODE in the position where the other errors pass a
-			// GBGameServicesErrorCode.
 			initFailure = (errorDescription) => {
 				//Clean up the init delegates
 				cleanupInit();
 				//Send out an error.
-				var error = new GBGameServicesError(errorDescription, DEFAULT_AMAZON_ERROR_CODE, AMAZON_ERROR_DOMAIN, DEFAULT_AMAZON_ERROR_CODE);
+				var error = new GBGameServicesError(errorDescription, GBGameServicesErrorCode.NotAuthenticated, AMAZON_ERROR_DOMAIN, DEFAULT_AMAZON_ERROR_CODE);
 				OnAuthenticateFinished(error);
 			};
 

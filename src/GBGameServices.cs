@@ -78,15 +78,16 @@ namespace Rentavel
 			UsesLeaderboards = usesLeaderboards;
 			UsesAchievements = usesAchievements;
 			
-			// A second call made while a request is running does not start another; it completes
-			// at once, reporting success even though sign-in is still pending.
+			// A second call made while a request is running starts nothing and answers nothing at
+			// once; the running request's end reaches the listeners. Only when already signed in
+			// does it answer success at once.
 			if(!IsAuthenticated && !AuthenticationInProgress)
 			{
 				Log("Authenticate " + Name + " Game Services (leaderboards=" + usesLeaderboards + ", achievemvents=" + usesAchievements +")");
 				AuthenticationInProgress = true;
 				Peer.Authenticate(usesLeaderboards, usesAchievements);
 			}
-			else
+			else if(IsAuthenticated)
 			{
 				OnAuthenticateFinished(null);
 			}

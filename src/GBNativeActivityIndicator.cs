@@ -15,9 +15,9 @@ public static class GBNativeActivityIndicator
     {
         if (message == null) message = String.Empty;
 
-        // Saved even when time is not stopped. A second Show before Hide overwrites the saved
-        // scale with the current value, which may already be 0.
-        _revertTimeScale = Time.timeScale;
+        // Saved even when time is not stopped. A second Show before Hide keeps the scale saved
+        // by the first.
+        if (_indicatorInstance == null) _revertTimeScale = Time.timeScale;
 
         if (stopUnityTime) Time.timeScale = 0;
 

@@ -21,7 +21,7 @@ namespace Rentavel
 		void OnDrawGizmos()
 		{
 			if(ShowInEditor && Points.Count >= 2) {
-				Spline.GizmoDraw(GetPath(), 1f, EasingType.Linear, EaseIn, EaseOut);
+				Spline.GizmoDraw(GetPath(), 1f, EaseType, EaseIn, EaseOut);
 			}
 		}
 		
@@ -49,8 +49,7 @@ namespace Rentavel
 		}
 		
 		/// <summary>
-		/// Filled in Awake so GetPath works in other components' Start; ProcessChildComponents may
-		/// also match this object's own Transform.
+		/// Filled in Awake so GetPath works in other components' Start.
 		/// </summary>
 		void Awake() {
 			if(AutoFill) {

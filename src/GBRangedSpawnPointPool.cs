@@ -89,9 +89,9 @@ namespace Rentavel
 				vObj.transform.parent = this.transform;
 			}
 			
-			// With SegmentCount 1 this divides 0 by 0 and gives NaN; otherwise index i of n maps
+			// With SegmentCount 1 its one index maps to 0 (Begin); otherwise index i of n maps
 			// to i/(n-1), e.g. 2 of 5 gives 0.5.
-			var rValue = IsContinuous() ? UnityEngine.Random.Range(0.0f, 1.0f) : GetNextIndex() / (SegmentCount - 1.0f);
+			var rValue = IsContinuous() ? UnityEngine.Random.Range(0.0f, 1.0f) : GetNextIndex() / (SegmentCount > 1 ? SegmentCount - 1.0f : 1.0f);
 			
 			ReturnedPoint.transform.position = Vector3.Lerp(Begin.position, End.position, rValue);
 			// Euler angles are blended component by component, so a wrap such as 350 to 10 turns

@@ -95,10 +95,6 @@ namespace Rentavel
 				// The int overload of Range excludes the maximum, so indexes stay within the grid.
 				NextColIdx = Mathf.RoundToInt(UnityEngine.Random.Range(0, Cols));
 				NextRowIdx = Mathf.RoundToInt(UnityEngine.Random.Range(0, Rows));
-			} else {
-				// Advances before use, so the first point after ResetPool is column 1, not column
-				// 0.
-				SetNextGridIndex();
 			}
 			
 			
@@ -106,6 +102,11 @@ namespace Rentavel
 			var gridX = NextColIdx * CellWidth + TopLeft.x;
 			var gridY = NextRowIdx * CellHeight + BottomRight.y;
 			ReturnedPoint.transform.position = new Vector3((float)gridX, (float)gridY, TopLeft.z);
+			if(this.Random == false) {
+				// Uses the current cell, then moves on, so the first point after ResetPool is the
+				// origin cell.
+				SetNextGridIndex();
+			}
 			return ReturnedPoint;
 		}
 		

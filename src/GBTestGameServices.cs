@@ -47,8 +47,7 @@ namespace Rentavel
 		{
 			_isAuthenticated = true;
 			
-			// Authenticate must run before LoadScores, since the results read the local player
-			// through the GBGameServices singleton.
+			// Authenticate must run before LoadScores, since the results carry this local player.
 			_localPlayer = new GBDevicePlayer("Me", false, false);
 			
 			// Completes synchronously, so AuthenticateFinished handlers run before Authenticate
@@ -151,12 +150,12 @@ namespace Rentavel
 
 				// Here the local player is placed one rank past the returned range, with a fixed
 				// score of 7.
-				GBDeviceScore localScore = new GBDeviceScore(7, (int)(endRank + 1), GBGameServices.Instance.LocalPlayer);
+				GBDeviceScore localScore = new GBDeviceScore(7, (int)(endRank + 1), LocalPlayer);
 				OnLoadScoresFinished(new GBDeviceLeaderboardResults(leaderboardID, scores, localScore, (int)maxCount), null);
 			}
 			else
 			{
-				GBDeviceScore localScore = new GBDeviceScore(localPlayerScore, (int)startRank, GBGameServices.Instance.LocalPlayer);
+				GBDeviceScore localScore = new GBDeviceScore(localPlayerScore, (int)startRank, LocalPlayer);
 
 				for(int i = 0; i < count; ++i)
 				{

@@ -18,9 +18,8 @@ public class GBTestInAppPurchase : IGBInAppPurchase
         for (int i = 0; i < productIDs.Length; ++i)
         {
             GBTestProduct product = new GBTestProduct(productIDs[i], "Product " + productIDs[i], "This is product " + productIDs[i] + ".", "$1.99");
-            // Dictionary.Add throws on a duplicate id. Initializing twice with the same ids throws
-            // as well.
-            AvailableItems.Add(product.ProductID(), product);
+            // A repeated id replaces its product, so initializing again keeps one product per id.
+            AvailableItems[product.ProductID()] = product;
         }
         if (callback != null) callback(null);
     }

@@ -30,6 +30,11 @@ namespace Rentavel.Tests
 			Assert.False(Handheld.indicatorShown);
 			Assert.Equal(0.5f, Time.timeScale);
 
+			GBNativeActivityIndicator.ShowActivityIndicator("A");
+			GBNativeActivityIndicator.ShowActivityIndicator("B");
+			GBNativeActivityIndicator.HideActivityIndicator();
+			Assert.Equal(0.5f, Time.timeScale);
+
 			GBNativeActivityIndicator.ShowActivityIndicator(null, false);
 			Assert.Equal(0.5f, Time.timeScale);
 			GBNativeActivityIndicator.HideActivityIndicator();

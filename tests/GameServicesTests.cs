@@ -43,7 +43,11 @@ namespace Rentavel.Tests
 		[Fact]
 		public void AuthenticateSignsInTheLocalPlayerUntilSignOut()
 		{
+			// A second call while the first runs starts nothing and answers nothing at once.
+			System.Action again = () => Services.Authenticate(true, true);
+			AGSClient.ServiceReadyEvent += again;
 			var errors = Authenticate();
+			AGSClient.ServiceReadyEvent -= again;
 			Assert.Equal(new GBGameServicesError[] { null }, errors);
 			Assert.True(Services.IsAuthenticated);
 			Assert.Equal("amzn-player-1", Services.LocalPlayer.ID);
@@ -62,6 +66,7 @@ namespace Rentavel.Tests
 			var errors = Authenticate();
 			Assert.Single(errors);
 			Assert.Equal("Amazon", errors[0].Domain);
+			Assert.Equal(GBGameServicesError.NOT_AUTHENTICATED, errors[0].Code);
 			Assert.False(Services.IsAuthenticated);
 		}
 
@@ -164,8 +169,6 @@ namespace Rentavel.Tests
 		[Fact]
 		public void TestServicesSignInAtOnceAndMakeScores()
 		{
-			// The test services read the local player through GBGameServices.Instance.
-			Authenticate();
 			var services = new GBTestGameServices("Test", 3);
 			var errors = new List<GBGameServicesError>();
 			services.AuthenticateFinished += e => errors.Add(e);
@@ -179,6 +182,7 @@ namespace Rentavel.Tests
 			Assert.Equal(3, results.Count);
 			Assert.Equal(2000, results.ScoreForIndex(0).Value);
 			Assert.Same(results.ScoreForIndex(2), results.LocalPlayerScore);
+			Assert.Same(services.LocalPlayer, results.GetDisplayScores()[2].Player);
 
 			services = new GBTestGameServices("Test", 3, false);
 			services.LoadScoresFinished += (r, e) => results = r;

@@ -141,6 +141,10 @@ namespace Rentavel.Tests
 			Assert.Null(Buy(store, "a"));
 			Assert.Equal(GBInAppPurchaseError.PURCHASE_ERROR_PRODUCT_NOT_AVAILABLE, Buy(store, "b"));
 			Assert.Empty(Restore(store));
+
+			var answered = false;
+			store.InitializeInAppPurchases(new[] { "a" }, null, e => answered = e == null);
+			Assert.True(answered);
 		}
 	}
 }

@@ -71,6 +71,9 @@ namespace Rentavel.Tests
 			foreach (var x in new[] { 0f, 5f, 10f }) {
 				AssertAt(x, 0, 0, pool.GetNextPoint().transform.position);
 			}
+			pool.SetSegmentLength(20);
+			Assert.Equal(1, pool.Count);
+			AssertAt(0, 0, 0, pool.GetNextPoint().transform.position);
 
 			pool.SetContinuous();
 			Assert.True(pool.IsContinuous());
@@ -91,12 +94,14 @@ namespace Rentavel.Tests
 			Assert.Equal(6, pool.Count);
 
 			pool.ResetPool();
+			AssertAt(0, 4, 5, pool.GetNextPoint().transform.position);
 			AssertAt(2, 4, 5, pool.GetNextPoint().transform.position);
 			AssertAt(4, 4, 5, pool.GetNextPoint().transform.position);
 			AssertAt(0, 6, 5, pool.GetNextPoint().transform.position);
 
 			pool.Reverse = true;
 			pool.ResetPool();
+			AssertAt(0, 4, 5, pool.GetNextPoint().transform.position);
 			AssertAt(4, 6, 5, pool.GetNextPoint().transform.position);
 			AssertAt(2, 6, 5, pool.GetNextPoint().transform.position);
 
