@@ -86,8 +86,8 @@ public class GBDeviceLeaderboardResults : IGBLeaderboardResults
     /// </summary>
     protected int SortByScore(IGBLeaderboardScore a, IGBLeaderboardScore b)
     {
-        int left = HigherIsBetter ? -1 : 1;
-        int right = HigherIsBetter ? 1 : -1;
+        int left = -1;
+        int right = 1;
 
         if (a == null && b == null)
             return 0;

@@ -29,8 +29,9 @@ namespace Rentavel
 		public override void Authenticate(bool usesLeaderboards, bool usesAchievements)
 		{
 			// The plugin routes its responses through this component, so it is created before
-			// Init; each call adds another "GameCircleManager" object.
-			p_AddAmazonGameCircleManager();
+			// Init when the scene has none.
+			if(GameObject.FindObjectsOfType<GameCircleManager>().Length == 0)
+				p_AddAmazonGameCircleManager();
 			gbAuthenticated = false;
 			
 			// Declared as null first so the cleanup lambda can capture them and unsubscribe both,
@@ -98,8 +99,8 @@ namespace Rentavel
 			// during Init is not missed.
 			AGSClient.Init(usesLeaderboards, usesAchievements, false);
 
-			// Subscribed on every Authenticate call, so repeated calls add the handler more than
-			// once.
+			// Removed first so that repeated calls keep one subscription.
+			AGSPlayerClient.OnSignedInStateChangedEvent -= OnSignedInStateChanged;
 			AGSPlayerClient.OnSignedInStateChangedEvent += OnSignedInStateChanged;
 		}
 

@@ -35,7 +35,7 @@ namespace Rentavel
 			//Insert the local player properly if asked to
 			if(value.LocalUserIsInSearchRange() == false && forceIncludeLocalUser) {
 				//Insert at front if needed
-				if(value.LocalPlayerScore.Rank < ret[0].Rank) {
+				if(ret.Count == 0 || value.LocalPlayerScore.Rank < ret[0].Rank) {
 					ret.Insert(0, value.LocalPlayerScore);
 					//if it didn't fit, pull it off the end
 					if(ret.Count > maxCount)

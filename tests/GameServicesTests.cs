@@ -154,6 +154,10 @@ namespace Rentavel.Tests
 			Assert.Equal(2, results.Count);
 			Assert.True(results.ScoreForIndex(0).Player.IsFriend);
 			Assert.Equal(2, results.LocalPlayerScore.Rank);
+
+			GameCircleStandIn.PostScore("strangers", Stranger, 300);
+			var alone = LoadScores("strangers", 1, 10, true)[0].GetDisplayScores();
+			Assert.True(alone[0].Player.IsLocalPlayer);
 		}
 
 		[Fact]

@@ -180,6 +180,8 @@ namespace Rentavel.Tests
 
 			results = new GBDeviceLeaderboardResults("Board", scores, null, 2, false);
 			Assert.Equal(new long[] { 10, 20 }, Values(results));
+			var tied = new List<IGBLeaderboardScore> { Score(10, 1), Score(10, 2, true) };
+			Assert.True(new GBDeviceLeaderboardResults("Board", tied, null, -1, false).ScoreForIndex(0).Player.IsLocalPlayer);
 
 			var far = new List<IGBLeaderboardScore> { Score(0, 1), Score(3000000000L, 2) };
 			Assert.Equal(new long[] { 3000000000L, 0 }, Values(new GBDeviceLeaderboardResults("Board", far, null)));
