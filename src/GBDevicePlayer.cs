@@ -67,8 +67,8 @@ public class GBDevicePlayer : GBPlayerBase
 
     public override void LoadFriends()
     {
-        // Always fails with code 5. Device players cannot load friends.
-        this.DistributeLoadFriendsEvent(null, new GBGameServicesError("Loading friends is not supported by device players.", 5));
+        // Always fails with LOAD_FRIENDS_FOR_PLAYER_NOT_SUPPORTED. Device players cannot load friends.
+        this.DistributeLoadFriendsEvent(null, new GBGameServicesError("Loading friends is not supported by device players.", GBGameServicesError.LOAD_FRIENDS_FOR_PLAYER_NOT_SUPPORTED));
     }
 
     public override void LoadPlayerPhoto()

@@ -150,7 +150,7 @@ namespace Rentavel
 
 				// Here the local player is placed one rank past the returned range, with a fixed
 				// score of 7.
-				GBDeviceScore localScore = new GBDeviceScore(7, (int)(endRank + 1), LocalPlayer);
+				GBDeviceScore localScore = new GBDeviceScore(localPlayerScore, (int)(endRank + 1), LocalPlayer);
 				OnLoadScoresFinished(new GBDeviceLeaderboardResults(leaderboardID, scores, localScore, (int)maxCount), null);
 			}
 			else
