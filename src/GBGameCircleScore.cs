@@ -13,7 +13,7 @@ namespace Rentavel
 			_score = score;
 			_player = player;
 			// The rank is copied once; later changes to Rank do not touch the wrapped AGSScore.
-			Rank = (int)_score.rank;
+			Rank = _score.rank;
 		}
 
 		/// <summary>
@@ -29,11 +29,11 @@ namespace Rentavel
 			_score.rank = response.rank;
 			_score.scoreValue = response.score;
 			_score.scoreString = GBLeaderboardScore.FormatIntegerScore(response.score);
-			Rank = (int)_score.rank;
+			Rank = _score.rank;
 		}
 		
 		public IGBPlayer Player { get { return _player; } }
-		public long Value { get { return (long)_score.scoreValue; } }		
+		public long Value { get { return _score.scoreValue; } }		
 		public string FormattedValue { get { return GBLeaderboardScore.FormatIntegerScore(Value); } }
 		public int Rank { get; set; }
 		

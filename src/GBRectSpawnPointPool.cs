@@ -84,8 +84,8 @@ namespace Rentavel
 				
 				// Assumes TopLeft.x is right of BottomRight.x and TopLeft.y is below
 				// BottomRight.y; Unity's float Range gives the same spread either way round.
-				var x = (float)UnityEngine.Random.Range(BottomRight.x, TopLeft.x);
-				var y = (float)UnityEngine.Random.Range(TopLeft.y, BottomRight.y);
+				var x = UnityEngine.Random.Range(BottomRight.x, TopLeft.x);
+				var y = UnityEngine.Random.Range(TopLeft.y, BottomRight.y);
 				var z = TopLeft.z;
 				ReturnedPoint.transform.position = new Vector3(x, y, z);
 				return ReturnedPoint;
@@ -101,7 +101,7 @@ namespace Rentavel
 			// Rows count up from BottomRight.y; the point is a cell corner, not its centre.
 			var gridX = NextColIdx * CellWidth + TopLeft.x;
 			var gridY = NextRowIdx * CellHeight + BottomRight.y;
-			ReturnedPoint.transform.position = new Vector3((float)gridX, (float)gridY, TopLeft.z);
+			ReturnedPoint.transform.position = new Vector3(gridX, gridY, TopLeft.z);
 			if(this.Random == false) {
 				// Uses the current cell, then moves on, so the first point after ResetPool is the
 				// origin cell.
