@@ -219,14 +219,14 @@ namespace Rentavel
 				});
 				
 				//Process the call back
-				var vLoadEndRank = endRank - startRank + 1;
+				var requestedCount = endRank - startRank + 1;
 				if(response.IsError()) {
 					OnLoadScoresFinished(null, new GBGameServicesError("Load leaderboard scores error: " + response.error, GBGameServicesErrorCode.LoadScoresError, AMAZON_ERROR_DOMAIN, DEFAULT_AMAZON_ERROR_CODE));
 					return;
 				}
 				
 				//Request Scores is completed start the load and call the callback;
-				new GBGameCircleLeaderboardResults(response.leaderboard, response.scores, (int)vLoadEndRank, LocalPlayer as GBGameCirclePlayer, scope, gbCallback);
+				new GBGameCircleLeaderboardResults(response.leaderboard, response.scores, (int)requestedCount, LocalPlayer as GBGameCirclePlayer, scope, gbCallback);
 			};
 			
 			AGSLeaderboardsClient.RequestScoresCompleted += agsCallback;
